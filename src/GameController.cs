@@ -46,7 +46,7 @@ public class GameController : MonoBehaviour {
 		// Character scale follows visible width, and height is derived through the selected aspect
 		// so the doll keeps the art's proportions. This needs camOrthoX and ratioSelected, which
 		// InitGameScreen sets just above.
-		characterSize = new Vector3 (2.3f * camOrthoX, 2.0f * camOrthoX / ratioSelected, 1.0f);
+		characterSize = new Vector3 (2.0f * camOrthoX, 2.0f * camOrthoX / ratioSelected, 1.0f);
 		trBg.localScale = bgSize;
 		trCharacter.localScale = characterSize;
 		trCharacter.localPosition = new Vector3 (-camOrthoX + 2.5f, trCharacter.position.y, trCharacter.position.z);
