@@ -162,16 +162,15 @@ public class GameTests {
 	[Fact]
 	public void ChangeClearsPiecesThatCannotBeWornTogetherAndWraps () {
 		GameController game = Game ();
+		Example.Run ("btn-bottoms");
+		Assert.Equal ("empty", Texture (game.trSuspenders));
+		Example.Run ("btn-pants");
+		Assert.Equal ("empty", Texture (game.trBottoms));
+		Example.Run ("btn-suspenders");
+		Assert.Equal ("empty", Texture (game.trPants));
 		Example.Run ("btn-dresses");
 		Assert.Equal ("Nerd/Large/Dresses/dress2", Texture (game.trDress));
 		Assert.Equal ("empty", Texture (game.trSuspenders));
-		Example.Run ("btn-pants");
-		Assert.Equal ("empty", Texture (game.trDress));
-		Example.Run ("btn-bottoms");
-		Assert.Equal ("empty", Texture (game.trPants));
-		Example.Run ("btn-suspenders");
-		Assert.Equal ("empty", Texture (game.trBottoms));
-		Example.Run ("btn-dresses");
 		Example.Run ("btn-tops");
 		Assert.Equal ("empty", Texture (game.trDress));
 		Assert.Equal ("Nerd/Large/Tops/top2", Texture (game.trTops));
