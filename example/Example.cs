@@ -27,7 +27,7 @@ public static class Example {
 
 		GameObject changeButton = new GameObject ("ChangeButton");
 		GameObject face = Child ("Button", changeButton.transform, 0f, 0f, 0f);
-		Sprite (face, "", 1f);
+		Sprite (face, "");
 		face.AddComponent<ButtonID> ();
 		face.AddComponent<tk2dUIItem> ();
 		Resources.AddPrefab ("ChangeButton", changeButton);
@@ -82,7 +82,7 @@ public static class Example {
 			Console.WriteLine ("background " + menu.trBg.localScale + ", cover z " + menu.trCover.position.z);
 			foreach (Transform doll in new Transform[] { menu.trDoll2, menu.trDoll1, menu.trDollCenter, menu.trDoll3, menu.trDoll4 })
 				Console.WriteLine (doll.gameObject.name + " at " + doll.position);
-			Console.WriteLine ("chime " + Playing (menu.asChime) + ", music " + Playing (menu.audio));
+			Console.WriteLine ("chime " + (menu.asChime.isPlaying ? "played" : "silent") + ", music " + Playing (menu.audio));
 		}
 		GameController game = Player.Find<GameController> ();
 		if (game != null) {
@@ -107,17 +107,16 @@ public static class Example {
 		return go;
 	}
 
-	static tk2dSlicedSprite Sprite (GameObject go, string spriteName, float width) {
+	static void Sprite (GameObject go, string spriteName) {
 		tk2dSlicedSprite sprite = go.AddComponent<tk2dSlicedSprite> ();
 		sprite.spriteName = spriteName;
-		sprite.width = width;
+		sprite.width = 1f;
 		sprite.height = 1f;
-		return sprite;
 	}
 
 	static tk2dUIItem Button (string name, MonoBehaviour target, string click, string spriteName, float x, float y) {
 		GameObject go = Child (name, null, x, y, -10f);
-		Sprite (go, spriteName, name == "MoreGames" ? 2f : 1f);
+		Sprite (go, spriteName);
 		tk2dUIItem item = go.AddComponent<tk2dUIItem> ();
 		item.sendMessageTarget = target.gameObject;
 		item.SendMessageOnClickMethodName = click;
@@ -130,6 +129,7 @@ public static class Example {
 		return go.transform;
 	}
 
+	// The scene's camera, then the object with its controller and music source.
 	static GameObject Root<T> (string name) where T : MonoBehaviour, new() {
 		Child ("Camera", null, 0f, 0f, -20f).AddComponent<Camera> ().orthographicSize = 5f;
 		GameObject root = new GameObject (name);

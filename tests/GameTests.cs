@@ -41,7 +41,7 @@ public class GameTests {
 		try {
 			Example.Start (768, 1024);
 			MenuController menu = Player.Find<MenuController> ();
-			Assert.Equal (3.75f - 1f + 0.15f, menu.trButtonMoreGames.position.x, 3);
+			Assert.Equal (3.75f - 0.5f + 0.15f, menu.trButtonMoreGames.position.x, 3);
 			Assert.Equal (new Vector3 (7.5f, 10f, 1f), menu.trBg.localScale);
 			Assert.Equal (-8f, menu.trDollCenter.position.y);
 			Assert.Equal (-1.5f - 0.42f, menu.trDoll1.position.x, 3);
@@ -106,7 +106,7 @@ public class GameTests {
 		Assert.Equal (new Vector3 (7.5f, 10f, 1f), game.trBg.localScale);
 		Assert.Equal (-3.05f, game.trButtonSound.position.x, 3);
 		Assert.Equal (0f, game.trButtonCam.position.x);
-		Assert.Equal (2.9f, game.trButtonMoreGames.position.x, 3);
+		Assert.Equal (3.4f, game.trButtonMoreGames.position.x, 3);
 		List<ButtonID> ids = Player.FindAll<ButtonID> ();
 		Assert.Equal (11, ids.Count);
 		for (int i = 0; i < ids.Count; i++) {
