@@ -28,11 +28,6 @@ public class GameTests {
 		return Directory.Exists ("DressUp") ? Directory.GetFiles ("DressUp", "Japanese *.png").Length : 0;
 	}
 
-	// Layers in eImageType order.
-	static Transform[] Layers (GameController game) {
-		return new Transform[] { game.trBg, game.trBody, game.trBottoms, game.trDress, game.trGlasses, game.trHair, game.trJacket, game.trPants, game.trShoes, game.trSuspenders, game.trTops };
-	}
-
 	[Fact]
 	public void MenuOpensWithDollsBelowAndPlaysTheMovie () {
 		TextWriter console = Console.Out;
@@ -152,10 +147,11 @@ public class GameTests {
 	[Fact]
 	public void EachChangeButtonShowsItsCategorysNextItem () {
 		GameController game = Game ();
+		Transform[] layers = { game.trBg, game.trBody, game.trBottoms, game.trDress, game.trGlasses, game.trHair, game.trJacket, game.trPants, game.trShoes, game.trSuspenders, game.trTops };
 		string[][] items = { DataController.strBgs, DataController.strBody, DataController.strBottoms, DataController.strDress, DataController.strGlass, DataController.strHair, DataController.strJacket, DataController.strPants, DataController.strShoes, DataController.strSuspenders, DataController.strTop };
 		for (int i = 0; i < items.Length; i++) {
 			Example.Run (DataController.strButtonSprites [i]);
-			Assert.Equal ("Nerd/Large/" + (eImageType)i + "/" + items [i] [1], Texture (Layers (game) [i]));
+			Assert.Equal ("Nerd/Large/" + (eImageType)i + "/" + items [i] [1], Texture (layers [i]));
 		}
 	}
 
