@@ -45,6 +45,7 @@ public static class Example {
 			Player.keys.Add (KeyCode.Escape);
 			Player.Frame ();
 			Player.keys.Remove (KeyCode.Escape);
+			Player.Frame ();
 		} else if (command.StartsWith ("wait ")) {
 			int frames = (int)Math.Round (float.Parse (command.Substring (5), CultureInfo.InvariantCulture) / Player.step);
 			for (int i = 0; i < frames && !Player.quit; i++)

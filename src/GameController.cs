@@ -516,7 +516,7 @@ public class GameController : MonoBehaviour {
 
 		if (Application.platform == RuntimePlatform.Android)
 		{
-			if (Input.GetKey(KeyCode.Escape))
+			if (Input.GetKeyDown(KeyCode.Escape))
 			{
 				// Chartboost handles the back key first when it returns true; otherwise the menu
 				// scene reloads.

@@ -108,7 +108,7 @@ public class MenuController : MonoBehaviour {
 		}
 		// The Android back key quits from the menu.
 		if (Application.platform == RuntimePlatform.Android)
-			if (Input.GetKey (KeyCode.Escape))
+			if (Input.GetKeyDown (KeyCode.Escape))
 				Application.Quit ();
 	}
 

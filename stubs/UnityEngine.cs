@@ -306,8 +306,9 @@ namespace UnityEngine {
 	public enum KeyCode { Escape }
 
 	public static class Input {
-		public static bool GetKey (KeyCode key) {
-			return Player.keys.Contains (key);
+		// True only in the frame the key goes down.
+		public static bool GetKeyDown (KeyCode key) {
+			return Player.keys.Contains (key) && !Player.keysBefore.Contains (key);
 		}
 	}
 
@@ -342,6 +343,7 @@ namespace UnityEngine {
 		public static float step = 1f / 32;
 		public static bool quit;
 		public static HashSet<KeyCode> keys = new HashSet<KeyCode> ();
+		internal static HashSet<KeyCode> keysBefore = new HashSet<KeyCode> ();
 		internal static int levelToLoad = -1;
 		internal static List<GameObject> objects = new List<GameObject> ();
 		internal static List<KeyValuePair<GameObject, float>> destroys = new List<KeyValuePair<GameObject, float>> ();
@@ -419,6 +421,7 @@ namespace UnityEngine {
 				}
 			if (levelToLoad >= 0)
 				Load (levelToLoad);
+			keysBefore = new HashSet<KeyCode> (keys);
 		}
 
 		// Runs a coroutine to its next yield: null waits a frame, WaitForSeconds waits game time,

@@ -267,4 +267,24 @@ public class GameTests {
 		Assert.Equal (0, Player.level);
 		Assert.NotNull (Player.Find<MenuController> ());
 	}
+
+	[Fact]
+	public void BackKeyHeldOverFramesActsOnce () {
+		Game ();
+		Example.Run ("MoreGames");
+		Player.keys.Add (KeyCode.Escape);
+		Player.Frame ();
+		Player.Frame ();
+		Player.keys.Remove (KeyCode.Escape);
+		Player.Frame ();
+		Assert.False (Chartboost.CBBinding.moreAppsOpen);
+		Assert.Equal (1, Player.level);
+		Player.keys.Add (KeyCode.Escape);
+		Player.Frame ();
+		Player.Frame ();
+		Player.keys.Remove (KeyCode.Escape);
+		Player.Frame ();
+		Assert.Equal (0, Player.level);
+		Assert.False (Player.quit);
+	}
 }
