@@ -81,9 +81,8 @@ public class GameController : MonoBehaviour {
 			// With prefixIndex 0 this is 11 change buttons, and the loop runs one extra pass
 			// (index == buttonNum) to place the refresh button.
 			int buttonNum = (int)eImageType.Total - prefixIndex;
-			// The name is inverted: isEven is true when the count is odd. With 11 the refresh
-			// button then takes the free right slot of the last row.
-			bool isEven = buttonNum % 2 == 0 ? false : true;
+			// With an odd count the refresh button takes the free right slot of the last row.
+			bool isOdd = buttonNum % 2 != 0;
 			UnityEngine.Object prefabButton = Resources.Load ("ChangeButton");
 			float btnHeight = 1.25f;
 			float yPos = -2.7f;
@@ -106,7 +105,7 @@ public class GameController : MonoBehaviour {
 			
 			if(index == buttonNum)
 			{
-				if(isEven)
+				if(isOdd)
 				{
 					trButtonRefreash.position = buttonPos;
 				}
