@@ -76,11 +76,9 @@ public class GameController : MonoBehaviour {
 		trButtons.Add(trButtonMoreGames);
 		trButtons.Add(trButtonRefreash);
 
-		int prefixIndex = 0;
-
-			// With prefixIndex 0 this is 11 change buttons, and the loop runs one extra pass
-			// (index == buttonNum) to place the refresh button.
-			int buttonNum = (int)eImageType.Total - prefixIndex;
+			// This is 11 change buttons, and the loop runs one extra pass (index == buttonNum) to
+			// place the refresh button.
+			int buttonNum = (int)eImageType.Total;
 			// With an odd count the refresh button takes the free right slot of the last row.
 			bool isOdd = buttonNum % 2 != 0;
 			UnityEngine.Object prefabButton = Resources.Load ("ChangeButton");
