@@ -280,11 +280,11 @@ public class GameController : MonoBehaviour {
 	{
 		// Half the visible width in world units: ortho size is half the height, scaled by
 		// width/height. Example: 1024x768 with size 5 gives 5*1024/768 = 6.67.
-		camOrthoX = (float)Screen.width * Camera.main.orthographicSize / Screen.height;
+		camOrthoX = Screen.width * Camera.main.orthographicSize / Screen.height;
 		float ratioAspect4by3 = 0.75f;
 		float ratioAspect3by2 = (float)2 / 3;
 
-		float ratioScreen = (float)Screen.width * 1.0f / Screen.height;
+		float ratioScreen = (float)Screen.width / Screen.height;
 
 		Vector3 bgSize = new Vector3 (2.0f * camOrthoX, 2.0f * Camera.main.orthographicSize, 1.0f);
 		// Picks whichever art aspect (4:3 as 0.75, or 3:2 as 0.667) is closer to the screen ratio,
@@ -297,7 +297,7 @@ public class GameController : MonoBehaviour {
 			if(ratioScreen > ratioAspect4by3) {
 				// Already covered by the check after the branch; here it only runs when 4:3 was
 				// chosen.
-				bgSize.y = (float)bgSize.x / ratioAspect4by3; 
+				bgSize.y = bgSize.x / ratioAspect4by3; 
 			}
 		} else {
 			if(Screen.height <= 480) {
@@ -312,7 +312,7 @@ public class GameController : MonoBehaviour {
 		// that ratio. Example: x = 10 with ratio 0.75 gives y = 13.33, and the overflow is cropped
 		// vertically.
 		if (ratioScreen > ratioSelected) {
-			bgSize.y = (float)bgSize.x / ratioSelected;
+			bgSize.y = bgSize.x / ratioSelected;
 		}
 		return bgSize;
 	}

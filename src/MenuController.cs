@@ -29,7 +29,7 @@ public class MenuController : MonoBehaviour {
 	// Use this for initialization
 	void Awake () {
 		// Must run before the More Games button is placed, since that position uses it.
-		camOrthoX = (float)Screen.width * Camera.main.orthographicSize / Screen.height;
+		camOrthoX = Screen.width * Camera.main.orthographicSize / Screen.height;
 		trButtonMoreGames.position = new Vector3 (camOrthoX - trButtonMoreGames.GetComponentInChildren<tk2dSlicedSprite> ().GetBounds ().size.x / 2 + 0.15f, trButtonMoreGames.position.y, trButtonMoreGames.position.z);
 
 		Vector3 bgSize = GameController.InitGameScreen ();
