@@ -545,8 +545,7 @@ public class GameController : MonoBehaviour {
 	void ButtonPressedRefreash()
 	{
 		// Shuffle steps every category except Tops without glitter, then steps Tops with glitter.
-		// Total-1 is Tops, the last enum value.
-		for(int i=0; i<(int)eImageType.Total-1; i++)
+		for(int i=0; i<(int)eImageType.Tops; i++)
 		{
 			ChangeItem((eImageType)i, false, true);
 		}
